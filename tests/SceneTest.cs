@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,32 @@ public abstract class SceneTest
         SteamManager.saveData = new SteamManager.Flags();
         UnityEngine.Random.InitState(7);
     }
+
+    /// <summary>The boat scene, started and in Game.</summary>
+    protected static BoatScene Play()
+    {
+        var scene = new BoatScene();
+        scene.StartGame();
+        return scene;
+    }
+
+    protected static FMOD.Studio.EventInstance Event(string path)
+    {
+        return FMOD_StudioSystem.instance.events.Last(e => e.asset.path == path);
+    }
+
+    protected static float Parameter(string path, string name)
+    {
+        Event(path).getParameter(name, out FMOD.Studio.ParameterInstance p);
+        return p.value;
+    }
+
+    protected static int Played(string path)
+    {
+        return FMOD_StudioSystem.instance.oneShots.Count(o => o.Key.path == path);
+    }
+
+    protected static void Near(float expected, float actual) { Assert.InRange(actual, expected - 0.01f, expected + 0.01f); }
 
     protected static bool Unlocked(string achievement)
     {
