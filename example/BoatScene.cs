@@ -73,6 +73,7 @@ public class BoatScene
         wake.AddComponent<ScrollingTexture>();
         table = Box("Table", new Vector3(0, 0.5f, -1.6f), new Vector3(1.2f, 0.1f, 0.8f), boat.transform);
         table.tag = "Surface";
+        table.AddComponent<ReticuleType>().retSurface = true;
         bottleWall = Box("BottleWall", new Vector3(3, 1.5f, -3), new Vector3(0.2f, 3, 3), boat.transform);
         bottleWall.tag = "BottleWall";
         bottleWall.layer = 10;

@@ -39,8 +39,7 @@ public class ManipulateObject : MonoBehaviour
             if (Input.GetMouseButtonDown(0) && (Physics.Raycast(transform.position, transform.forward, out hit, 5f) && hit.transform.tag == "physicsObject"))
             {
                 thing = hit.rigidbody;
-                // Stores the surface normal at the hit, not the hit point.
-                thingPoint = hit.normal;
+                thingPoint = hit.point;
             }
             if (Input.GetMouseButtonUp(0))
             {

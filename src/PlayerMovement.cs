@@ -74,9 +74,7 @@ public class PlayerMovement : MonoBehaviour
 
     {
 
-        // _anchorHandleActive is not in this condition, so its sensitivity applies only when
-        // another flag is also on.
-        if (_throttleActive || _journalActive || _wheelActive || _winchLeverActive || _netHandleActive)
+        if (_throttleActive || _journalActive || _wheelActive || _winchLeverActive || _netHandleActive || _anchorHandleActive)
 
         {
 

@@ -73,8 +73,11 @@ public class Reticule : MonoBehaviour {
 				if(hit.transform.GetComponent<ReticuleType>())
 				{
 					retTypeComponent = hit.transform.GetComponent<ReticuleType>();
-					// A ReticuleType set to _retDefault or _retThrow matches none of these checks,
-					// so _retType keeps whatever it held last frame.
+					// A ReticuleType set to _retThrow matches none of these checks, so _retType keeps
+					// whatever it held last frame.
+					if(retTypeComponent._retType == ReticuleType.retType._retDefault)
+						{_retType = retType._retDefault;}
+
 					if(retTypeComponent._retType == ReticuleType.retType._retItem)
 						{_retType = retType._retItem;}
 					

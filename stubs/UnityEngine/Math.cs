@@ -118,7 +118,7 @@ namespace UnityEngine
             {
                 float m12 = 2 * (y * z - x * w), m02 = 2 * (x * z + y * w), m22 = 1 - 2 * (x * x + y * y);
                 float m10 = 2 * (x * y + z * w), m11 = 1 - 2 * (x * x + z * z);
-                float ex = MathF.Asin(Math.Clamp(-m12, -1f, 1f)), ey, ez;
+                float ex = MathF.Atan2(-m12, MathF.Sqrt(m10 * m10 + m11 * m11)), ey, ez;
                 if (MathF.Abs(m12) < 0.99999f)
                 {
                     ey = MathF.Atan2(m02, m22);
