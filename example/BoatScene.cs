@@ -79,6 +79,10 @@ public class BoatScene
         bottleWall.layer = 10;
         bottleWall.AddComponent<ReticuleType>();
 
+        // The desk's scripts update before the camera's, so the examine blur is not switched off
+        // by the closed journal after PlayerInteraction switched it on.
+        GameObject desk = Box("Typewriter", new Vector3(-1.6f, 1, 0), new Vector3(0.5f, 0.3f, 0.4f), boat.transform);
+
         // The player and the camera.
         player = Obj("Player", new Vector3(0, 1, 0));
         controller = player.AddComponent<FirstPersonController>();
@@ -201,7 +205,6 @@ public class BoatScene
         radio.radioAsset = Sound("event:/Radio/Signal");
 
         // The typewriter desk: journal, typewriter, paper, scroll and the message bottle.
-        GameObject desk = Box("Typewriter", new Vector3(-1.6f, 1, 0), new Vector3(0.5f, 0.3f, 0.4f), boat.transform);
         journal = desk.AddComponent<Journal>();
         typewriter = desk.AddComponent<Typewriter>();
         ReticuleType deskReticule = desk.AddComponent<ReticuleType>();

@@ -42,8 +42,7 @@ public class ItemSound : MonoBehaviour
 			// Set up parameters values that are derived from the current impact
 			impact.getParameter("col_vel", out col_vel);
 			float impactVelocity = collision.relativeVelocity.magnitude;
-			// The parameter is always set to 6; impactVelocity is not used.
-			col_vel.setValue(6);
+			col_vel.setValue(impactVelocity);
 
 			// Update the position of the gameobject
 			Vector3 positionOfObject = transform.position;
