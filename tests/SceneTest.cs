@@ -7,14 +7,15 @@ using Xunit;
 // The engine stand-in keeps static state, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from an empty scene, empty PlayerPrefs and a home folder of its own.</summary>
+/// <summary>Each test starts from an empty scene, empty PlayerPrefs and a home folder of its own,
+/// with the Documents folder the journal writes under.</summary>
 public abstract class SceneTest
 {
     protected readonly string home = Path.Combine(Path.GetTempPath(), "program-tests-" + System.Guid.NewGuid().ToString("N"));
 
     protected SceneTest()
     {
-        Directory.CreateDirectory(home);
+        Directory.CreateDirectory(Path.Combine(home, "Documents"));
         System.Environment.SetEnvironmentVariable("HOME", home);
         Host.Reset();
         PlayerPrefs.DeleteAll();
