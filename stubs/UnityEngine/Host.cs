@@ -65,10 +65,10 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames until the given seconds have passed.</summary>
+        /// <summary>Runs as many frames as make up the given seconds.</summary>
         public static void Run(float seconds, float deltaTime = 1f / 60)
         {
-            for (float t = 0; t < seconds; t += deltaTime) Frame(deltaTime);
+            for (int i = (int)Math.Round(seconds / deltaTime); i > 0; i--) Frame(deltaTime);
         }
 
         internal static IEnumerable<GameObject> Live() { return objects.Where(go => go.activeInHierarchy).ToList(); }
