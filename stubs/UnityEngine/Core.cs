@@ -56,8 +56,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -235,10 +233,10 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
 
+        /// <summary>About the object's own axes, the only space the scripts use.</summary>
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
-            if (relativeTo == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            localRot = localRot * Quaternion.AngleAxis(angle, axis);
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)

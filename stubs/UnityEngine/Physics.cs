@@ -4,13 +4,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    public enum ForceMode { Force, Impulse }
+    public enum CollisionDetectionMode { Discrete, ContinuousDynamic }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
@@ -41,7 +40,6 @@ namespace UnityEngine
                     if (c == null || !c.enabled) continue;
                     Bounds b = c.bounds;
                     float near = float.NegativeInfinity, far = float.PositiveInfinity;
-                    Vector3 normal = Vector3.zero;
                     bool miss = false;
                     for (int axis = 0; axis < 3 && !miss; axis++)
                     {
@@ -49,19 +47,12 @@ namespace UnityEngine
                         if (System.Math.Abs(dir) < 1e-8f) { miss = o < lo || o > hi; continue; }
                         float t1 = (lo - o) / dir, t2 = (hi - o) / dir;
                         if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                        if (t1 > near)
-                        {
-                            near = t1;
-                            normal = Vector3.zero;
-                            if (axis == 0) normal.x = -System.Math.Sign(dir);
-                            if (axis == 1) normal.y = -System.Math.Sign(dir);
-                            if (axis == 2) normal.z = -System.Math.Sign(dir);
-                        }
+                        if (t1 > near) near = t1;
                         if (t2 < far) far = t2;
                         miss = near > far;
                     }
                     if (miss || near < 0 || near > maxDistance || near >= hitInfo.distance) continue;
-                    hitInfo = new RaycastHit { point = origin + d * near, normal = normal, distance = near, collider = c };
+                    hitInfo = new RaycastHit { point = origin + d * near, distance = near, collider = c };
                 }
             }
             return hitInfo.collider != null;
@@ -128,6 +119,7 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
 
+        /// <summary>An impulse changes the velocity at once; a force, over this frame.</summary>
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (!isKinematic) velocity += transform.rotation * force * Scale(mode);
@@ -138,12 +130,7 @@ namespace UnityEngine
             if (!isKinematic) angularVelocity += transform.rotation * torque * Scale(mode);
         }
 
-        float Scale(ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse) return 1 / mass;
-            if (mode == ForceMode.VelocityChange) return 1;
-            return Time.deltaTime / (mode == ForceMode.Force ? mass : 1);
-        }
+        float Scale(ForceMode mode) { return (mode == ForceMode.Impulse ? 1 : Time.deltaTime) / mass; }
     }
 
     /// <summary>What OnCollisionEnter receives; a host or test sends it with SendMessage.</summary>

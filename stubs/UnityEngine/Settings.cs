@@ -7,8 +7,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { Backspace, Return, Escape, Space, LeftArrow, RightArrow, UpArrow, DownArrow }
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum KeyCode { Backspace, Return, Escape, LeftArrow, RightArrow }
+    public enum CursorLockMode { None, Locked }
 
     /// <summary>The host holds keys (by Unity's names: "a", "space", "return", "left shift"),
     /// mouse buttons, virtual buttons ("Use") and axes down between frames; the Down and Up reads
@@ -45,7 +45,6 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return Down(name); }
         public static bool GetKeyUp(string name) { return Up(name); }
         public static bool GetKeyDown(KeyCode key) { return Down(Name(key)); }
-        public static bool GetKeyUp(KeyCode key) { return Up(Name(key)); }
         public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
         public static bool GetMouseButtonDown(int button) { return Down("mouse " + button); }
         public static bool GetMouseButtonUp(int button) { return Up("mouse " + button); }
@@ -59,14 +58,9 @@ namespace UnityEngine
 
         static string Name(KeyCode key)
         {
-            switch (key)
-            {
-                case KeyCode.LeftArrow: return "left";
-                case KeyCode.RightArrow: return "right";
-                case KeyCode.UpArrow: return "up";
-                case KeyCode.DownArrow: return "down";
-                default: return key.ToString().ToLowerInvariant();
-            }
+            if (key == KeyCode.LeftArrow) return "left";
+            if (key == KeyCode.RightArrow) return "right";
+            return key.ToString().ToLowerInvariant();
         }
     }
 
@@ -75,10 +69,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
-        public static int frameCount { get; private set; }
 
-        internal static void Advance(float dt) { deltaTime = dt; smoothDeltaTime = dt; time += dt; frameCount++; }
-        internal static void Reset() { time = 0; deltaTime = 0; smoothDeltaTime = 0; frameCount = 0; }
+        internal static void Advance(float dt) { deltaTime = dt; smoothDeltaTime = dt; time += dt; }
+        internal static void Reset() { time = 0; deltaTime = 0; smoothDeltaTime = 0; }
     }
 
     public static class Cursor
