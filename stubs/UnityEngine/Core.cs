@@ -128,7 +128,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
