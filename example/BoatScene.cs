@@ -101,7 +101,7 @@ public class BoatScene
         cameraObject.AddComponent<Blur>();
         cameraObject.AddComponent<VignetteAndChromaticAberration>();
         cameraObject.AddComponent<PerCameraFog>();
-        cameraObject.AddComponent<ManipulateObject>();
+        cameraObject.AddComponent<ManipulateObject>().enabled = true;
         cameraObject.AddComponent<ManipulateRigidbody>();
 
         // The throttle, its sounds and effects, and the wheel.

@@ -37,8 +37,11 @@ public static class Round
 
         scene.Use(GameObject.Find("NetCollider"));
         Rigidbody body = catchInNet != null ? catchInNet.GetComponent<Rigidbody>() : null;
-        report("6. Use on the net opened it: " + (catchInNet != null ? catchInNet.name : "nothing") + " dropped onto the deck ("
-            + (body != null && !body.isKinematic && body.useGravity ? "falling free" : "held") + ", on the " + (catchInNet != null && catchInNet.parent != null ? catchInNet.parent.name : "-")
-            + "), items collected " + scene.radio.itemsCollected + ", journal top text \"" + GameObject.Find("topText").GetComponent<UnityEngine.UI.Text>().text + "\"");
+        for (int i = 0; body != null && i < 300 && (i == 0 || body.velocity != Vector3.zero); i++) Host.Frame();
+        RaycastHit below = new RaycastHit();
+        bool rests = body != null && Physics.Raycast(catchInNet.GetComponent<Collider>().bounds.center, Vector3.down, out below, 1);
+        report("6. Use on the net opened it: " + (catchInNet != null ? catchInNet.name : "nothing") + " fell and came to rest at height "
+            + (catchInNet != null ? catchInNet.position.y.ToString("0.00") : "-") + " on the " + (rests ? below.transform.name : "-")
+            + ", items collected " + scene.radio.itemsCollected + ", journal top text \"" + GameObject.Find("topText").GetComponent<UnityEngine.UI.Text>().text + "\"");
     }
 }

@@ -402,9 +402,7 @@ public class Journal : MonoBehaviour
         {
             s += val.Value;
 
-            // Tests the running string, so once any page has text, every later page, empty or not,
-            // gets a divider.
-            if (!string.IsNullOrEmpty(s))
+            if (!string.IsNullOrEmpty(val.Value))
             {
                 
                 s += "\n\n----------------- -=- -----------------\n\n";

@@ -252,7 +252,7 @@ public class PlayerInteraction : MonoBehaviour
 
             {
 
-                if (hit.transform.name == "Bottle")
+                if (hit.transform.name == "BottleMessage")
 
                 {
 
@@ -882,6 +882,8 @@ public class PlayerInteraction : MonoBehaviour
             heldItem.GetComponent<Rigidbody>().isKinematic = false;
 
             heldItem = null;
+
+            surfaceFound = false;
 
             DestroyGhost();
 

@@ -112,9 +112,7 @@ public class Reticule : MonoBehaviour {
 						}
 						else
 						{
-							// Without a message bottle the whole update ends here, so no fade is
-							// started and the icons stay as they were last frame.
-							return;
+							_retType = retType._retDefault;
 						}
 					}
 				}

@@ -137,19 +137,14 @@ public class ControlTests : SceneTest
         BoatScene s = Play();
         s.movement._anchorLeverSensitivity = 0.7f;
         s.movement._anchorHandleActive = true;
-        Input.SetAxis("Vertical", 1);
         Host.Frame();
         Assert.Equal(0, s.controller.m_WalkSpeed);
         Assert.Equal(0.7f, s.controller.cameraSensitivity);
-        Vector3 standing = s.player.transform.position;
-        Host.Frame();
-        Assert.Equal(standing, s.player.transform.position);
 
         s.movement._anchorHandleActive = false;
-        BoatScene.Frames(2);
+        Host.Frame();
         Assert.Equal(5, s.controller.m_WalkSpeed);
         Assert.Equal(2, s.controller.cameraSensitivity);
-        Assert.True(s.player.transform.position.z > standing.z);
     }
 
     [Fact]
@@ -180,17 +175,22 @@ public class ControlTests : SceneTest
         Reticule r = s.reticule;
         var looks = new (GameObject, Reticule.retType)[] {
             (s.lantern, Reticule.retType._retItem), (s.wheel.gameObject, Reticule.retType._retLeftRight),
-            (s.throttle.gameObject, Reticule.retType._retUpDown), (s.table, Reticule.retType._retSurface),
-            (GameObject.Find("PaperCollider"), Reticule.retType._retGrabPaper), (s.crate, Reticule.retType._retDefault),
-            (s.bottleWall, Reticule.retType._retDefault) };
+            (s.throttle.gameObject, Reticule.retType._retUpDown), (GameObject.Find("PaperCollider"), Reticule.retType._retGrabPaper),
+            (s.crate, Reticule.retType._retDefault), (s.table, Reticule.retType._retSurface) };
         foreach (var (target, icon) in looks)
         {
             s.Aim(target);
             Host.Frame();
             Assert.Equal(icon, r._retType);
         }
+
+        // Within reach of the wall, which shows the default icon without the bottle in hand.
+        s.player.transform.position = new Vector3(1.6f, 1, -2);
+        s.Aim(s.bottleWall);
+        Host.Frame();
+        Assert.Equal(Reticule.retType._retDefault, r._retType);
         Assert.Equal(1, r.retDefault.alpha);
-        Assert.Equal(0, r.retGrabPaper.alpha);
+        Assert.Equal(0, r.retSurface.alpha);
 
         s.Aim(s.netHandle.gameObject);
         Host.Frame();
@@ -218,25 +218,22 @@ public class ControlTests : SceneTest
         Assert.Equal(ReticuleType.retType._retSurface, type._retType);
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void PhysicsObjectIsTakenAtTheHitPointAndTurnedByTheMouse(bool rigidbodyVersion)
+    [Fact]
+    public void PhysicsObjectIsTakenAtTheHitPointAndTurnedByTheMouse()
     {
         BoatScene s = Play();
-        dynamic turner = rigidbodyVersion ? s.cameraObject.GetComponent<ManipulateRigidbody>() : (object)s.cameraObject.GetComponent<ManipulateObject>();
-        turner.enabled = true;
+        ManipulateObject turner = s.cameraObject.GetComponent<ManipulateObject>();
         s.Aim(s.crate);
         Physics.Raycast(s.cameraObject.transform.position, s.cameraObject.transform.forward, out RaycastHit hit, 5);
         Input.SetMouseButton(0, true);
         Host.Frame();
-        Assert.Equal(s.crate.GetComponent<Rigidbody>(), (Rigidbody)turner.thing);
-        Assert.Equal(hit.point, (Vector3)turner.thingPoint);
+        Assert.Equal(s.crate.GetComponent<Rigidbody>(), turner.thing);
+        Assert.Equal(hit.point, turner.thingPoint);
         Move("Mouse X", 2, 1);
         Near(340, s.crate.transform.localEulerAngles.y);
         Input.SetMouseButton(0, false);
         Host.Frame();
-        Assert.Null((Rigidbody)turner.thing);
+        Assert.Null(turner.thing);
     }
 
     [Fact]

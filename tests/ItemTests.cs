@@ -17,6 +17,28 @@ public class ItemTests : SceneTest
         return hit.point;
     }
 
+    /// <summary>Takes the item and places it at the table's corner, clear of the table's middle.</summary>
+    static void PlaceAtTheTableCorner(BoatScene s, GameObject item)
+    {
+        s.Use(item);
+        Vector3 corner = s.table.GetComponent<Collider>().bounds.max - new Vector3(0.2f, 0, 0.2f);
+        s.cameraObject.transform.rotation = Quaternion.LookRotation(corner - s.cameraObject.transform.position, Vector3.up);
+        BoatScene.Frames(2);
+        HoldUse(true);
+        HoldUse(false);
+    }
+
+    /// <summary>Loads the net, swings it in and opens it: the catch falls from the net.</summary>
+    static GameObject Release(BoatScene s)
+    {
+        s.netControl.LoadNet();
+        GameObject item = null;
+        foreach (Transform t in s.netControl.ItemSpawnPoint.transform) item = t.gameObject;
+        s.netHandle.netPosition = 60;
+        s.netControl.ToggleNetOpen();
+        return item;
+    }
+
     [Fact]
     public void UseTakesAnItemToTheHandAndMakesItsHiddenGhost()
     {
@@ -143,7 +165,17 @@ public class ItemTests : SceneTest
         BoatScene s = Play();
         PlayerInteraction pi = s.interaction;
         GameObject bottle = pi.MessageBottle;
+        PlaceAtTheTableCorner(s, s.lantern);
+        Assert.Null(pi.heldItem);
         s.Use(pi.PaperCollider);
+        s.Use(s.table);
+        Assert.Equal(pi.PaperScroll, pi.heldItem);
+        s.Aim(bottle);
+        Host.Frame();
+        Assert.True(pi.PaperScrollOutlineOnly.activeSelf);
+        s.Aim(s.table);
+        Host.Frame();
+        Assert.False(pi.PaperScrollOutlineOnly.activeSelf);
         s.Aim(bottle);
         HoldUse(true);
         Assert.Null(pi.heldItem);
@@ -164,13 +196,15 @@ public class ItemTests : SceneTest
         s.Use(s.table);
         Assert.Equal(bottle, pi.heldItem);
         s.radio.itemsCollected = 3;
-        s.Use(s.bottleWall);
+        s.Aim(s.bottleWall);
+        HoldUse(true);
         Assert.Null(pi.heldItem);
         Assert.Equal(20, bottle.layer);
         Assert.Null(bottle.transform.parent);
         Rigidbody body = bottle.GetComponent<Rigidbody>();
         Assert.False(body.isKinematic);
         Near((float)System.Math.Sqrt(68), body.velocity.magnitude);
+        HoldUse(false);
         Assert.Equal(1, PlayerPrefs.GetInt("bHasThrownBottle"));
         Assert.Equal(1, PlayerPrefs.GetInt("bHasFinished"));
         Host.Run(2.9f);
@@ -180,39 +214,38 @@ public class ItemTests : SceneTest
     }
 
     [Fact]
-    public void ImpactPlaysItsSoundAtTheItemOncePerGapAndStopsWhenDisabled()
+    public void LandingPlaysTheImpactSoundAtTheItemOncePerGapAndStopsWhenDisabled()
     {
         BoatScene s = Play();
-        Host.Run(0.6f);
-        s.lantern.SendMessage("OnCollisionEnter", new Collision(new Vector3(3, 4, 0)));
+        GameObject item = Release(s);
+        float speed = (float)System.Math.Sqrt(2 * 9.81f * item.transform.position.y);
+        Host.Run(1);
         FMOD.Studio.EventInstance impact = Event("event:/Items/Impact");
         Assert.True(impact.isPlaying);
-        Assert.Equal(5, Parameter("event:/Items/Impact", "col_vel"));
-        Assert.Equal(s.lantern.transform.position, impact.attributes.position);
-        int made = FMOD_StudioSystem.instance.events.Count;
-        s.lantern.SendMessage("OnCollisionEnter", new Collision(new Vector3(1, 0, 0)));
-        Assert.Equal(made, FMOD_StudioSystem.instance.events.Count);
+        Assert.InRange(Parameter("event:/Items/Impact", "col_vel"), speed - 0.2f, speed + 0.2f);
+        Assert.Equal(item.transform.position, impact.attributes.position);
+        Assert.Single(FMOD_StudioSystem.instance.events, e => e.asset.path == "event:/Items/Impact");
+        // A second impact within the gap, which a single landing cannot give.
+        item.SendMessage("OnCollisionEnter", new Collision(new Vector3(1, 0, 0)));
+        Assert.Single(FMOD_StudioSystem.instance.events, e => e.asset.path == "event:/Items/Impact");
 
-        s.lantern.SetActive(false);
+        item.SetActive(false);
         Assert.False(impact.isPlaying);
         Assert.True(impact.isReleased);
     }
 
     [Fact]
-    public void SavedFlagsAreReadBackAndUnlockTheirAchievementsOnly()
+    public void CaughtItemFallsOntoTheDeckAndIsTakenToTheTable()
     {
-        SteamManager.saveData.bHasProwled = true;
-        SteamManager.saveData.SaveData();
-        SteamManager.saveData = new SteamManager.Flags();
-        SteamManager.saveData.bHasFinished = true;
-        SteamManager.saveData.SaveData();
-        SteamManager.saveData = new SteamManager.Flags();
-        Assert.True(SteamManager.saveData.bHasProwled && SteamManager.saveData.bHasFinished);
-
-        new BoatScene();
-        Host.Frame();
-        Assert.True(Unlocked("ACH_PROWLED") && Unlocked("ACH_FINISHED"));
-        Assert.False(Unlocked("ACH_WROTE") || Unlocked("ACH_GOT_3_ITEMS") || Unlocked("ACH_THREW_BOTTLE"));
+        BoatScene s = Play();
+        GameObject item = Release(s);
+        Host.Run(1);
+        Near(0, item.transform.position.y);
+        PlaceAtTheTableCorner(s, item);
+        Assert.Null(s.interaction.heldItem);
+        Near(s.table.GetComponent<Collider>().bounds.max.y, item.transform.position.y);
+        Host.Run(0.5f);
+        Near(s.table.GetComponent<Collider>().bounds.max.y, item.transform.position.y);
     }
 
     [Fact]

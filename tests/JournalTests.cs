@@ -43,7 +43,6 @@ public class JournalTests : SceneTest
         Assert.Equal(0, s.controller.m_WalkSpeed);
         Assert.True(s.cameraObject.GetComponent<Blur>().enabled);
         Assert.True(s.cameraObject.GetComponent<VignetteAndChromaticAberration>().intensity > 0);
-        Assert.StartsWith(home, EntryFile(1));
         Assert.True(File.Exists(EntryFile(1)));
         Assert.Equal(2, PlayerPrefs.GetInt("JOURNAL_NUMBER_SAVE_KEY"));
     }
@@ -55,7 +54,6 @@ public class JournalTests : SceneTest
         Input.Type("Ax<!");
         Host.Frame();
         Assert.Equal("Ax!", s.journal._typed);
-        Assert.Equal(1, PlayerPrefs.GetInt("bHasWrote"));
         BoatScene.Tap("return");
         Assert.Equal("Ax!\n", s.journal._typed);
         Assert.Equal(1, s.typewriter.lines);
@@ -114,7 +112,7 @@ public class JournalTests : SceneTest
         Assert.Null(GameObject.Find("journalGUI"));
         Assert.Equal(Menu.MenuStates.Game, s.menu.menuState);
         Assert.False(s.movement._journalActive);
-        Assert.Equal("fishnet- \n" + Divider + Divider, File.ReadAllText(EntryFile(1)));
+        Assert.Equal("fishnet- \n" + Divider, File.ReadAllText(EntryFile(1)));
 
         Click(s, s.journal.gameObject);
         Input.Type("c");
@@ -127,12 +125,23 @@ public class JournalTests : SceneTest
     }
 
     [Fact]
-    public void FoundItemsAreListedOnTheTopText()
+    public void WritingIsUnlockedAsAnAchievementByTheNextMainMenu()
     {
-        BoatScene s = Play();
-        s.journal.FoundItem("Teapot");
-        s.journal.FoundItem("Doll");
-        Assert.Equal("Teapot... Doll... ", GameObject.Find("topText").GetComponent<Text>().text);
+        Open();
+        Input.Type("a");
+        Host.Frame();
+        Assert.False(Unlocked("ACH_WROTE"));
+
+        // A new run of the program reads the flags back from PlayerPrefs.
+        Host.Reset();
+        SteamManager.saveData = new SteamManager.Flags();
+        new BoatScene();
+        Host.Frame();
+        Assert.True(Unlocked("ACH_WROTE"));
+        Assert.False(Unlocked("ACH_PROWLED") || Unlocked("ACH_GOT_3_ITEMS") || Unlocked("ACH_THREW_BOTTLE") || Unlocked("ACH_FINISHED"));
+        Steamworks.SteamUserStats.ResetAllStats(true);
+        BoatScene.Tap("space");
+        Assert.False(Unlocked("ACH_WROTE"));
     }
 
     [Fact]

@@ -3,83 +3,52 @@ using Xunit;
 
 public class MenuTests : SceneTest
 {
-    Animator fade, mainAnim, gameAnim;
-
-    Menu BuildMenu(bool useMenu)
-    {
-        var cam = new GameObject("FirstPersonCharacter") { tag = "MainCamera" };
-        cam.AddComponent<Camera>();
-        new GameObject("TrawlSteam").AddComponent<TrawlSteam>();
-        Menu menu = new GameObject("Menu").AddComponent<Menu>();
-        menu.d_useMenu = useMenu;
-        menu.mainMenuObjects = new GameObject("MainMenuObjects");
-        menu.mainMenuAnim = mainAnim = menu.mainMenuObjects.AddComponent<Animator>();
-        menu.gameMenu = new GameObject("GameMenu");
-        menu.gameMenuAnim = gameAnim = menu.gameMenu.AddComponent<Animator>();
-        menu.fadeCanvas = new GameObject("FadeCanvas");
-        menu.fadeCanvasAnim = fade = menu.fadeCanvas.AddComponent<Animator>();
-        menu.gameIntroCanvas = new GameObject("GameIntroCanvas").AddComponent<Animator>();
-        return menu;
-    }
-
-    static void Press(string key)
-    {
-        Input.SetKey(key, true);
-        Host.Frame();
-        Input.SetKey(key, false);
-        Host.Frame();
-    }
-
     [Fact]
-    public void KeyPressInMainMenuFadesIntoTheGameAndUnlocksAchievementsOnce()
+    public void KeyPressInMainMenuFadesIntoTheGame()
     {
-        SteamManager.saveData.bHasWrote = true;
-        Menu menu = BuildMenu(true);
+        var s = new BoatScene();
+        Menu menu = s.menu;
         Host.Frame();
-        Assert.True(Unlocked("ACH_WROTE"));
-        Assert.False(Unlocked("ACH_FINISHED"));
-        Assert.True(mainAnim.GetBool("MainMenuActive"));
+        Assert.True(menu.mainMenuAnim.GetBool("MainMenuActive"));
+        Assert.False(s.cameraObject.GetComponent<Camera>().enabled);
 
-        Steamworks.SteamUserStats.ResetAllStats(true);
         Input.SetKey("a", true);
         Host.Frame();
         Assert.Equal(Menu.MenuStates.FadeIn, menu.menuState);
         Host.Frame();
         Assert.Equal(Menu.MenuStates.Hold, menu.menuState);
-        Assert.True(fade.GetBool("FadeCanvasTriggerToGame"));
-        Assert.False(mainAnim.GetBool("MainMenuActive"));
-        Assert.False(Unlocked("ACH_WROTE"));
+        Assert.True(menu.fadeCanvasAnim.GetBool("FadeCanvasTriggerToGame"));
+        Assert.False(menu.mainMenuAnim.GetBool("MainMenuActive"));
     }
 
     [Fact]
     public void EscapeInMainMenuQuitsInsteadOfStarting()
     {
-        Menu menu = BuildMenu(true);
+        Menu menu = new BoatScene().menu;
         Host.Frame();
-        Press("escape");
+        BoatScene.Tap("escape");
         Assert.Equal(Menu.MenuStates.MainMenu, menu.menuState);
-        Assert.True(fade.GetBool("FadeCanvasTriggerQuitGame"));
-        Assert.False(fade.GetBool("FadeCanvasTriggerToGame"));
+        Assert.True(menu.fadeCanvasAnim.GetBool("FadeCanvasTriggerQuitGame"));
+        Assert.False(menu.fadeCanvasAnim.GetBool("FadeCanvasTriggerToGame"));
     }
 
     [Fact]
     public void EscapeInGameOpensTheGameMenuWhereAKeyResumesAndEscapeFadesOut()
     {
-        Menu menu = BuildMenu(false);
-        Host.Frame();
-        Assert.Equal(Menu.MenuStates.Game, menu.menuState);
-        Assert.True(Camera.main.enabled);
+        BoatScene s = Play();
+        Menu menu = s.menu;
+        Assert.True(s.cameraObject.GetComponent<Camera>().enabled);
 
-        Press("escape");
+        BoatScene.Tap("escape");
         Assert.Equal(Menu.MenuStates.GameMenu, menu.menuState);
-        Assert.True(gameAnim.GetBool("GameMenuActive"));
-        Press("a");
+        Assert.True(menu.gameMenuAnim.GetBool("GameMenuActive"));
+        BoatScene.Tap("a");
         Assert.Equal(Menu.MenuStates.Game, menu.menuState);
-        Assert.False(gameAnim.GetBool("GameMenuActive"));
+        Assert.False(menu.gameMenuAnim.GetBool("GameMenuActive"));
 
-        Press("escape");
-        Press("escape");
+        BoatScene.Tap("escape");
+        BoatScene.Tap("escape");
         Assert.Equal(Menu.MenuStates.FadeOut, menu.menuState);
-        Assert.True(fade.GetBool("FadeCanvasTriggerToMenu"));
+        Assert.True(menu.fadeCanvasAnim.GetBool("FadeCanvasTriggerToMenu"));
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 public class RoundTests : SceneTest
 {
     [Fact]
-    public void OneRoundEndsWithTheCatchOnDeckCountedAndInTheJournal()
+    public void OneRoundEndsWithTheCatchAtRestOnTheDeckCountedAndInTheJournal()
     {
         var scene = new BoatScene();
         var steps = new List<string>();
@@ -16,9 +16,8 @@ public class RoundTests : SceneTest
         Assert.Equal(6, steps.Count);
         GameObject caught = scene.prefabs.Select(p => GameObject.Find(p.name)).Single(go => go != null);
         Assert.Equal(scene.boat.transform, caught.transform.parent);
-        Rigidbody body = caught.GetComponent<Rigidbody>();
-        Assert.False(body.isKinematic);
-        Assert.True(body.useGravity);
+        Near(0, caught.transform.position.y);
+        Assert.Contains("came to rest at height 0.00 on the Deck", steps[5]);
         Assert.Equal(1, scene.radio.itemsCollected);
         Assert.Equal(caught.name + "... ", GameObject.Find("topText").GetComponent<Text>().text);
     }

@@ -32,8 +32,9 @@ namespace UnityEngine
             QualitySettings.SetQualityLevel(QualitySettings.names.Length - 1);
         }
 
-        /// <summary>One frame: Awake and Start for new behaviours, Update, coroutines, trigger
-        /// events, camera render events, then the destructions asked for during the frame.</summary>
+        /// <summary>One frame: Awake and Start for new behaviours, a physics step, Update,
+        /// coroutines, trigger events, camera render events, then the destructions asked for during
+        /// the frame.</summary>
         public static void Frame(float deltaTime = 1f / 60)
         {
             Time.Advance(deltaTime);
@@ -47,6 +48,7 @@ namespace UnityEngine
                 b.started = true;
                 Call(b, "Start");
             }
+            Physics.Simulate(deltaTime);
             foreach (Behaviour b in AllBehaviours().Where(b => b.started && b.isActiveAndEnabled))
                 Call(b, "Update");
             foreach (Coroutine c in coroutines.ToList())

@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine's physics (not the real UnityEngine): ray casts against collider
-// boxes and rigidbodies that keep their velocity; nothing is simulated.
+// boxes, and the least of a simulation: each frame a body that is not kinematic falls under
+// gravity and moves by its velocity, and comes to rest on top of the first non-trigger collider
+// below it, with OnCollisionEnter. No bounce, friction, rotation or side collisions.
+using System;
 using System.Linq;
 
 namespace UnityEngine
@@ -30,14 +33,18 @@ namespace UnityEngine
         /// layer in layerMask. A box that holds the origin is not hit, as in Unity.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
+            return Cast(origin, direction, out hitInfo, maxDistance, c => (layerMask & (1 << c.gameObject.layer)) != 0);
+        }
+
+        static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, Func<Collider, bool> counts)
+        {
             hitInfo = new RaycastHit { distance = Mathf.Infinity };
             Vector3 d = direction.normalized;
             foreach (GameObject go in Host.Live())
             {
-                if ((layerMask & (1 << go.layer)) == 0) continue;
                 foreach (Collider c in go.components.OfType<Collider>().ToList())
                 {
-                    if (c == null || !c.enabled) continue;
+                    if (c == null || !c.enabled || !counts(c)) continue;
                     Bounds b = c.bounds;
                     float near = float.NegativeInfinity, far = float.PositiveInfinity;
                     bool miss = false;
@@ -59,6 +66,40 @@ namespace UnityEngine
         }
 
         static float Axis(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
+
+        /// <summary>One step for every body that is not kinematic. A body whose box would pass the
+        /// top of a non-trigger collider below it (a ray down from the box's middle, not counting the
+        /// body's own colliders) rests on it; OnCollisionEnter goes to its behaviours when it comes
+        /// to rest on a collider it was not resting on the step before.</summary>
+        internal static void Simulate(float deltaTime)
+        {
+            foreach (Rigidbody body in Host.Live().SelectMany(go => go.components).OfType<Rigidbody>().ToList())
+            {
+                if (body.isKinematic) { body.restingOn = null; continue; }
+                if (body.useGravity) body.velocity += new Vector3(0, -9.81f, 0) * deltaTime;
+                Vector3 step = body.velocity * deltaTime;
+                Collider own = body.GetComponent<Collider>();
+                Bounds box = own != null ? own.bounds : new Bounds();
+                if (own != null && step.y < 0 && Cast(box.center, Vector3.down, out RaycastHit below, box.extents.y - step.y, c => !c.isTrigger && !Owns(body.transform, c.transform)))
+                {
+                    body.transform.position += new Vector3(0, below.point.y - box.min.y, 0);
+                    Vector3 impact = body.velocity;
+                    body.velocity = Vector3.zero;
+                    if (body.restingOn == below.collider) continue;
+                    body.restingOn = below.collider;
+                    foreach (MonoBehaviour b in body.gameObject.components.OfType<MonoBehaviour>().ToList()) Host.Call(b, "OnCollisionEnter", new Collision(impact));
+                    continue;
+                }
+                body.transform.position += step;
+                body.restingOn = null;
+            }
+        }
+
+        static bool Owns(Transform root, Transform t)
+        {
+            for (; t != null; t = t.parent) if (t == root) return true;
+            return false;
+        }
     }
 
     public class Collider : Component
@@ -118,6 +159,7 @@ namespace UnityEngine
         public CollisionDetectionMode collisionDetectionMode;
         public Vector3 velocity;
         public Vector3 angularVelocity;
+        internal Collider restingOn;
 
         /// <summary>An impulse changes the velocity at once; a force, over this frame.</summary>
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -133,7 +175,7 @@ namespace UnityEngine
         float Scale(ForceMode mode) { return (mode == ForceMode.Impulse ? 1 : Time.deltaTime) / mass; }
     }
 
-    /// <summary>What OnCollisionEnter receives; a host or test sends it with SendMessage.</summary>
+    /// <summary>What OnCollisionEnter receives: the body's velocity at the impact.</summary>
     public class Collision
     {
         public Vector3 relativeVelocity;
