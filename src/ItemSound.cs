@@ -37,6 +37,11 @@ public class ItemSound : MonoBehaviour
 		// at 0 and the first impact is silent.
 		if(timeSinceSound > timeBetweenSounds )
 		{
+			// The last impact's instance is released, so it is freed once it has played
+			if (impact != null)
+			{
+				impact.release();
+			}
 			// Create the event instance we'll use to play the sound
 			impact = FMOD_StudioSystem.instance.GetEvent(fmodAsset);
 			// Set up parameters values that are derived from the current impact

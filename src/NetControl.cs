@@ -370,6 +370,10 @@ public void RaiseNet()
             if (NetContents.name.Contains("briefcase"))
             {
                 //Sound
+                if (radioMoochInstance != null)
+                {
+                    radioMoochInstance.release();
+                }
                 radioMoochInstance = FMOD_StudioSystem.instance.GetEvent(radioMoochAsset);
                 radioMoochInstance.start();
                 _bMoochPlaying = true;

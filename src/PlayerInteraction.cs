@@ -825,9 +825,7 @@ public class PlayerInteraction : MonoBehaviour
         // without pushing anything.
         Destroy(ghostItem.GetComponent<Collider>());
 
-        ghostItem.AddComponent<BoxCollider>();
-
-        BoxCollider newCol = ghostItem.GetComponent<BoxCollider>();
+        BoxCollider newCol = ghostItem.AddComponent<BoxCollider>();
 
         newCol.isTrigger = true;
 

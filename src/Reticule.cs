@@ -73,8 +73,6 @@ public class Reticule : MonoBehaviour {
 				if(hit.transform.GetComponent<ReticuleType>())
 				{
 					retTypeComponent = hit.transform.GetComponent<ReticuleType>();
-					// A ReticuleType set to _retThrow matches none of these checks, so _retType keeps
-					// whatever it held last frame.
 					if(retTypeComponent._retType == ReticuleType.retType._retDefault)
 						{_retType = retType._retDefault;}
 
@@ -89,6 +87,9 @@ public class Reticule : MonoBehaviour {
 					
 					if(retTypeComponent._retType == ReticuleType.retType._retSurface)
 						{_retType = retType._retSurface;}
+					
+					if(retTypeComponent._retType == ReticuleType.retType._retThrow)
+						{_retType = retType._retThrow;}
 					
 					if(retTypeComponent._retType == ReticuleType.retType._retReplacePaper)
 						{_retType = retType._retReplacePaper;}

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -228,6 +229,13 @@ public class ItemTests : SceneTest
         // A second impact within the gap, which a single landing cannot give.
         item.SendMessage("OnCollisionEnter", new Collision(new Vector3(1, 0, 0)));
         Assert.Single(FMOD_StudioSystem.instance.events, e => e.asset.path == "event:/Items/Impact");
+        // Dropped again after the gap: a new event, and the first one is released.
+        Host.Run(0.6f);
+        item.transform.position += new Vector3(0, 1, 0);
+        Host.Run(1);
+        Assert.True(impact.isReleased);
+        impact = Event("event:/Items/Impact");
+        Assert.Equal(2, FMOD_StudioSystem.instance.events.Count(e => e.asset.path == "event:/Items/Impact"));
 
         item.SetActive(false);
         Assert.False(impact.isPlaying);
@@ -252,6 +260,9 @@ public class ItemTests : SceneTest
     public void ItemsStayInHandWhenThePlaceIsTakenOrOutOfReach()
     {
         BoatScene s = Play();
+        // An item whose own collider is a box gets a trigger ghost too.
+        Object.Destroy(s.lantern.GetComponent<Collider>());
+        s.lantern.AddComponent<BoxCollider>();
         s.Use(s.lantern);
         s.Aim(s.table);
         Host.Frame();
