@@ -578,9 +578,9 @@ public class PlayerInteraction : MonoBehaviour
 
                 {
 
-                    ItemCollision ghostCollision2 = ghostItem.GetComponent<ItemCollision>();
+                    ItemCollision ghostCollision = ghostItem.GetComponent<ItemCollision>();
 
-                    ghostCollision2.shouldCollide = true;
+                    ghostCollision.shouldCollide = true;
 
 
 
@@ -612,9 +612,9 @@ public class PlayerInteraction : MonoBehaviour
 
                 {
 
-                    ItemCollision ghostCollision2 = ghostItem.GetComponent<ItemCollision>();
+                    ItemCollision ghostCollision = ghostItem.GetComponent<ItemCollision>();
 
-                    ghostCollision2.shouldCollide = false;
+                    ghostCollision.shouldCollide = false;
 
                     HideGhost();
 
